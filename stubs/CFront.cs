@@ -68,6 +68,7 @@ namespace Microsoft.Dynamics.NAV.CFront {
                     string[] bounds = range.Split("..");
                     if ((id >= int.Parse(bounds[0])) && (id <= int.Parse(bounds[bounds.Length - 1]))) {
                         objects[id] = File.ReadAllText(path);
+                        break;
                     }
                 }
             }
