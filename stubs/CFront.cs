@@ -10,20 +10,12 @@ namespace Microsoft.Dynamics.NAV.CFront {
     public enum NavisionImportMode { Overwrite }
 
     public class CFrontDotNet : IDisposable {
-        private static CFrontDotNet instance;
         private string database;
 
         public static NavisionDriverType DriverType { get; set; }
         public static string NavisionPath { get; set; }
 
-        public static CFrontDotNet Instance {
-            get {
-                if (instance == null) {
-                    instance = new CFrontDotNet();
-                }
-                return instance;
-            }
-        }
+        public static CFrontDotNet Instance { get; } = new CFrontDotNet();
 
         // Logins are taken as given: no sign-in service is rebuilt.
         public void ConnectServerAndOpenDatabase(string server, NavisionNetType netType, string databaseName, int cache,
@@ -83,8 +75,6 @@ namespace Microsoft.Dynamics.NAV.CFront {
 
         public void DisconnectServer() { }
 
-        public void Dispose() {
-            instance = null;
-        }
+        public void Dispose() { }
     }
 }
