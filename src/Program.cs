@@ -16,6 +16,7 @@ namespace TortaBex {
                 // user, password, company, file, then type and filter for Export. An empty array
                 // throws here and lands in the catch.
                 if ((args.Length == 10) || ((args[0] == "Import") && (args.Length == 8))) {
+                    CFrontDotNet.NavisionPath = args[args.Length - 1];
                     CFrontDotNet.Instance.ConnectServerAndOpenDatabase(args[1], npType, args[2], 2000, true, false, args[3], args[4]);
                     CFrontDotNet.Instance.OpenCompany(args[5]);
                     if (args[0] == "Import") {
@@ -71,6 +72,7 @@ namespace TortaBex {
                 CFrontDotNet.Instance.Dispose();
             } catch (Exception e) {
                 Console.WriteLine(string.Format("It failed: {0}", e.Message));
+                Environment.ExitCode = 1;
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Microsoft.Dynamics.NAV.CFront;
 using Xunit;
 
 namespace TortaBex.Tests {
@@ -26,7 +27,8 @@ namespace TortaBex.Tests {
 
         [Fact]
         public void DatabaseLoginImportThenWindowsLoginExport() {
-            Assert.Equal("Import succeeded", Run("Import", server, "Demo", "sa", "pw", "CRONUS", objects, "client"));
+            Assert.Equal("Import succeeded", Run("Import", server, "Demo", "sa", "pw", "CRONUS", objects, "path"));
+            Assert.Equal("path", CFrontDotNet.NavisionPath);
             Assert.Equal("Export succeeded", Run("Export", server, "Demo", "CRONUS", objects, "Table", "ID=FILTER(1..20)", "client"));
             Assert.Equal("OBJECT Table 9 Country\nOBJECT Table 18 Customer\n  Fields\n", File.ReadAllText(objects));
         }
@@ -43,6 +45,7 @@ namespace TortaBex.Tests {
             Assert.StartsWith("It failed: ", Run());
             Assert.Equal("It failed: No file found", Run("Import", server, "Demo", "CRONUS", objects + ".none", "client"));
             Assert.Equal("It failed: Company Nope not found", Run("Import", server, "Demo", "Nope", objects, "client"));
+            Assert.Equal(1, Environment.ExitCode);
         }
     }
 }
