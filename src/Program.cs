@@ -7,7 +7,7 @@ namespace TortaBex {
         static void Main(string[] args) {
             // Navision variables
             const NavisionDriverType driverType = NavisionDriverType.Sql;
-            const NavisionNetType npType = NavisionNetType.SqlDefault;
+            const NavisionNetType netType = NavisionNetType.SqlDefault;
             const NavisionImportMode importMode = NavisionImportMode.Overwrite;
 
             try {
@@ -17,7 +17,7 @@ namespace TortaBex {
                 // throws here and lands in the catch.
                 if ((args.Length == 10) || ((args[0] == "Import") && (args.Length == 8))) {
                     CFrontDotNet.NavisionPath = args[args.Length - 1];
-                    CFrontDotNet.Instance.ConnectServerAndOpenDatabase(args[1], npType, args[2], 2000, true, false, args[3], args[4]);
+                    CFrontDotNet.Instance.ConnectServerAndOpenDatabase(args[1], netType, args[2], 2000, true, false, args[3], args[4]);
                     CFrontDotNet.Instance.OpenCompany(args[5]);
                     if (args[0] == "Import") {
                         if (File.Exists(args[6])) {
@@ -46,7 +46,7 @@ namespace TortaBex {
                     } else {
                         CFrontDotNet.NavisionPath = args[5];
                     }
-                    CFrontDotNet.Instance.ConnectServerAndOpenDatabase(args[1], npType, args[2], 2000, true, true, "", "");
+                    CFrontDotNet.Instance.ConnectServerAndOpenDatabase(args[1], netType, args[2], 2000, true, true, "", "");
                     CFrontDotNet.Instance.OpenCompany(args[3]);
                     if (args[0] == "Import") {
                         if (File.Exists(args[4])) {
